@@ -135,7 +135,7 @@ namespace EncryptClass
          {
             // error treatement
 
-            MessageBox( 0 , "Unable to load the required DLL gzip.dll " , "DLL Error" , 0 );
+            MessageBox( 0 , "Unable to load the required DLL encrypt.dll " , "DLL Error" , 0 );
 
             nomore = 1;
 
@@ -151,7 +151,7 @@ namespace EncryptClass
          {
             // error treatement
 
-            MessageBox( 0 , "Unable to load the required function in the DLL rspoggvorbisplayer.dll " , "DLL Error" , 0 );
+            MessageBox( 0 , "Unable to load the required function in the DLL encrypt.dll " , "DLL Error" , 0 );
 
             nomore = 1;
 
